@@ -1,0 +1,47 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Text;
+using Xunit;
+
+// The stand-ins keep one window table and one message record for the whole run.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace tGBandObj.Tests
+{
+    /// <summary>
+    /// The calls of the user32 and kernel32 stand-ins that only the host and the service make.
+    /// </summary>
+    static class StandIns
+    {
+        [DllImport("user32.dll")]
+        static extern IntPtr CreateWindowEx(int exStyle, string className, string windowName, int style, int x, int y, int width, int height, IntPtr parent, IntPtr menu, IntPtr instance, IntPtr param);
+        [DllImport("user32.dll")]
+        static extern IntPtr GetMessageLog();
+        [DllImport("user32.dll")]
+        static extern int GetWindowText(IntPtr hWnd, StringBuilder text, int maxCount);
+        [DllImport("kernel32.dll", SetLastError = true)]
+        public static extern IntPtr CreateFileMapping(IntPtr file, IntPtr attributes, uint protect, uint sizeHigh, uint sizeLow, string name);
+
+        public static IntPtr Window(string className, IntPtr parent) =>
+            CreateWindowEx(0, className, "", 0, 0, 0, 0, 0, parent, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
+
+        public static string Messages => Marshal.PtrToStringAnsi(GetMessageLog());
+
+        public static string Text(IntPtr window)
+        {
+            var text = new StringBuilder(1024);
+            GetWindowText(window, text, text.Capacity);
+            return text.ToString();
+        }
+
+        /// <summary>
+        /// The lines that the user32 stand-in records while the action runs.
+        /// </summary>
+        public static string[] MessagesDuring(Action action)
+        {
+            int mark = Messages.Length;
+            action();
+            return Messages.Substring(mark).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+        }
+    }
+}
