@@ -46,9 +46,6 @@ namespace tGBandObj.Tests
         static readonly IntPtr toolbar = StandIns.Window("ToolbarWindow32", progress);
         static readonly IntPtr edit = StandIns.Window("Edit", StandIns.Window("ComboBox", StandIns.Window("ComboBoxEx32", progress)));
 
-        static string[] TypedPaths(string[] messages) =>
-            messages.Where(line => line.StartsWith("Edit 0x000C")).Select(line => line.Split('"')[1]).ToArray();
-
         [Fact]
         public void MountWithNothingMountedShowsTheTargetThenTheReply()
         {
@@ -57,7 +54,7 @@ namespace tGBandObj.Tests
             var sent = StandIns.MessagesDuring(() => pipeCalls = PipeCalls.During(mount.Mount));
 
             Assert.Equal(new[] { "err005" }, pipeCalls);
-            Assert.Equal(new[] { "/backup", "" }, TypedPaths(sent));
+            Assert.Equal(new[] { "/backup", "" }, StandIns.TypedPaths(sent));
             Assert.Equal("", MountSS.NewDir);
             Assert.Equal("", StandIns.Text(edit));
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using Xunit;
@@ -43,5 +44,11 @@ namespace tGBandObj.Tests
             action();
             return Messages.Substring(mark).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
         }
+
+        /// <summary>
+        /// The paths that the messages typed into an Edit, in order.
+        /// </summary>
+        public static string[] TypedPaths(string[] messages) =>
+            messages.Where(line => line.StartsWith("Edit 0x000C")).Select(line => line.Split('"')[1]).ToArray();
     }
 }
