@@ -19,12 +19,11 @@ namespace tGBandObj.Tests
             return form;
         }
 
-        static string[] Click(Button arrow, out List<string> pipeCalls)
+        static (string[] Typed, List<string> PipeCalls) Click(Button arrow)
         {
-            List<string> calls = null;
-            var sent = StandIns.MessagesDuring(() => calls = PipeCalls.During(arrow.PerformClick));
-            pipeCalls = calls;
-            return StandIns.TypedPaths(sent);
+            List<string> pipeCalls = null;
+            var sent = StandIns.MessagesDuring(() => pipeCalls = PipeCalls.During(arrow.PerformClick));
+            return (StandIns.TypedPaths(sent), pipeCalls);
         }
 
         [Fact]
@@ -39,13 +38,13 @@ namespace tGBandObj.Tests
             {
                 FileMappingNative.UnmapViewOfFile(view);
                 FileMappingNative.CloseHandle(mapping);
-                List<string> pipeCalls;
+                var left = Click(band.LeftArrow);
+                Assert.Equal(new[] { "/backup3", "" }, left.Typed);
+                Assert.Equal(new[] { "err005" }, left.PipeCalls);
 
-                Assert.Equal(new[] { "/backup3", "" }, Click(band.LeftArrow, out pipeCalls));
-                Assert.Equal(new[] { "err005" }, pipeCalls);
-
-                Assert.Equal(new[] { "/backup3" }, Click(band.RightArrow, out pipeCalls));
-                Assert.Equal(new[] { "err005" }, pipeCalls);
+                var right = Click(band.RightArrow);
+                Assert.Equal(new[] { "/backup3" }, right.Typed);
+                Assert.Equal(new[] { "err005" }, right.PipeCalls);
             }
         }
 
@@ -55,11 +54,12 @@ namespace tGBandObj.Tests
             SnapshotBand band;
             using (Show(out band))
             {
-                List<string> pipeCalls;
-                Assert.Empty(Click(band.LeftArrow, out pipeCalls));
-                Assert.Empty(pipeCalls);
-                Assert.Empty(Click(band.RightArrow, out pipeCalls));
-                Assert.Empty(pipeCalls);
+                foreach (var arrow in new[] { band.LeftArrow, band.RightArrow })
+                {
+                    var click = Click(arrow);
+                    Assert.Empty(click.Typed);
+                    Assert.Empty(click.PipeCalls);
+                }
             }
         }
     }

@@ -10,7 +10,7 @@ using Xunit;
 namespace tGBandObj.Tests
 {
     /// <summary>
-    /// The calls of the user32 and kernel32 stand-ins that only the host and the service make.
+    /// The stand-ins' calls that only the host and the service make, and readers of what user32 recorded.
     /// </summary>
     static class StandIns
     {
