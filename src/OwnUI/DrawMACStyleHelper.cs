@@ -63,6 +63,8 @@ namespace tGBandObj.OwnUI
 			// Outer layer: 0 lets a tall shape get its outline.
 			isBar = 0;
 			FillPill(b1, drawRectF, g);
+			// Mended: each gradient brush is disposed after its fill; they used to leak GDI+ handles on every repaint.
+			b1.Dispose();
 			
 			// The highlight layer shifts the lighter stops down and starts from white. Colors and
 			// Positions must have the same length (four here), starting at 0 and ending at 1.
@@ -96,6 +98,7 @@ namespace tGBandObj.OwnUI
 			// Inset by 3 on every side, so 40x20 becomes 34x14 and the highlight sits inside the
 			// outer pill.
 			FillPill(b1, RectangleF.Inflate(drawRectF, -3, -3), g);
+			b1.Dispose();
 		}
 		
 		
@@ -137,6 +140,7 @@ namespace tGBandObj.OwnUI
 			b1.InterpolationColors = blend;
 			isBar = 1;
 			FillPill(b1, drawRectF, g);
+			b1.Dispose();
 		}
 		
 		
@@ -180,6 +184,8 @@ namespace tGBandObj.OwnUI
 
 				if (isBar == 0)
 					g.DrawPath(Pens.DimGray, gp);
+				// Mended: the path is disposed too, as the brushes above.
+				gp.Dispose();
 			}
 			else if (rect.Width == rect.Height)
 			{
