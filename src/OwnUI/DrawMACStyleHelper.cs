@@ -158,10 +158,10 @@ namespace tGBandObj.OwnUI
 				g.FillEllipse(b, new RectangleF(rect.Left, rect.Top, rect.Height, rect.Height));
 				g.FillEllipse(b, new RectangleF(rect.Left + rect.Width - rect.Height, rect.Top, rect.Height, rect.Height));
 				
-				 float left = rect.Width - rect.Height;
-				float top = rect.Left + rect.Height / 2;
+				float middleWidth = rect.Width - rect.Height;
+				float middleLeft = rect.Left + rect.Height / 2;
 				
-				g.FillRectangle(b, new RectangleF(top, rect.Top, left, rect.Height));
+				g.FillRectangle(b, new RectangleF(middleLeft, rect.Top, middleWidth, rect.Height));
 				
 				// Resets to Default so later drawing on g is not anti-aliased by this call.
 				g.SmoothingMode = SmoothingMode.Default;
