@@ -19,7 +19,7 @@ namespace tGBandObj
 		/// <summary>
 		/// Reply buffer in bytes: at most 4096 UTF-16 characters per read.
 		/// </summary>
-		public const int BUFFER_SIZE1 = 8192;
+		public const int BUFFER_SIZE = 8192;
 
 		private string ssid;
 		private string TargetHD;
@@ -164,8 +164,8 @@ namespace tGBandObj
 		
 		public string BCLSystemIOPipeClient(string strCmd)
 		{
-			string spnNode = ".";
-			string spnPip = "Sr2NamedPipe" ;
+			string serverName = ".";
+			string pipeName = "Sr2NamedPipe" ;
 			string recStr = "";
 
 			NamedPipeClientStream pClient = null;
@@ -173,31 +173,27 @@ namespace tGBandObj
 			{
 				// "." is the local machine. Anonymous level keeps the server from impersonating
 				// the caller. Connect waits up to 10000 ms.
-				pClient = new NamedPipeClientStream(spnNode, spnPip, PipeDirection.InOut, PipeOptions.None, TokenImpersonationLevel.Anonymous);
+				pClient = new NamedPipeClientStream(serverName, pipeName, PipeDirection.InOut, PipeOptions.None, TokenImpersonationLevel.Anonymous);
 				pClient.Connect(10000);
 				// Message mode makes IsMessageComplete mark the end of one reply.
 				pClient.ReadMode = PipeTransmissionMode.Message; //ReadMode
-				byte[] readBuffer;
-				int readNum;
-				byte[] writeBuffer = new byte[BUFFER_SIZE1];				
-				readBuffer = System.Text.Encoding.Unicode.GetBytes(strCmd);
-				readNum = readBuffer.Length;
+				byte[] readBuffer = new byte[BUFFER_SIZE];				
+				byte[] writeBuffer = System.Text.Encoding.Unicode.GetBytes(strCmd);
 				if (pClient.CanWrite)
 				{
-        			pClient.Write(readBuffer, 0, readNum);
+        			pClient.Write(writeBuffer, 0, writeBuffer.Length);
 				}
 				
 				pClient.Flush();
 				
-				int byteReadToRead = BUFFER_SIZE1;
 				do
 				{
 					if (pClient.CanRead)                  
 					{
-						pClient.Read(writeBuffer, 0, byteReadToRead);	
+						pClient.Read(readBuffer, 0, BUFFER_SIZE);	
 						// Decodes the whole buffer and cuts at the first NUL, so the reply must
 						// end with a NUL that fits within the buffer.
-						recStr = System.Text.Encoding.Unicode.GetString(writeBuffer);						
+						recStr = System.Text.Encoding.Unicode.GetString(readBuffer);						
 						int index = recStr.IndexOf ( '\0');
 						recStr = recStr.Remove(index);
 					}
