@@ -37,10 +37,10 @@ namespace tGBandObj
 		private IntPtr iptr_MscPrg32 = new IntPtr(0); // create an IntPtr for the main form of calling application
 		private IntPtr iptr_Toolbar = new IntPtr(0); // create an IntPtr for the toolbar of calling application
 		
-		public MountSS(IntPtr iptr1, IntPtr iptr2, string mountedSSID, string mountedHdName,string mountedCmpName, string NewSsid, string NewTargHd)
+		public MountSS(IntPtr mscPrg32, IntPtr toolbar, string mountedSSID, string mountedHdName,string mountedCmpName, string NewSsid, string NewTargHd)
 		{   // Constructor
-			iptr_MscPrg32 = iptr1; // Copy the received IntPtr to use for message declaration
-			iptr_Toolbar = iptr2;
+			iptr_MscPrg32 = mscPrg32; // Copy the received IntPtr to use for message declaration
+			iptr_Toolbar = toolbar;
 			MntedSsid = mountedSSID;
 			MntedTargHd =  mountedHdName;
 			ComputerName= mountedCmpName;
@@ -83,8 +83,7 @@ namespace tGBandObj
 		
 		public void UnMount()
 		{
-			string pipStr = null;
-			pipStr = "UNMOUNT" + " -id:" + MntedSsid + " -backupTarget:" + MntedTargHd + " -machine:" + ComputerName + "\0";
+			string pipStr = "UNMOUNT" + " -id:" + MntedSsid + " -backupTarget:" + MntedTargHd + " -machine:" + ComputerName + "\0";
 
 			BCLSystemIOPipeClient(pipStr);
 		}
@@ -92,8 +91,8 @@ namespace tGBandObj
 		public void SetDir(string tDir)
 		{
 			StringBuilder cName = new StringBuilder(256);
-			string cDirb = "";
-			bool trueF = false;
+			string className = "";
+			bool found = false;
 			IntPtr hdrHwnd = new System.IntPtr(0); 
 			//exlore,chiled of mscprg
 			if (iptr_Toolbar.ToInt32() != 0)
@@ -111,42 +110,42 @@ namespace tGBandObj
 					while (hdrHwnd.ToInt32() != 0)
 					{
 						MountSS.GetClassName(hdrHwnd, cName, 256);	// Get the windows class
-					    cDirb = cName.ToString();
-					    cDirb = cDirb.ToLower();
-					    if (cDirb == "comboboxex32")
+					    className = cName.ToString();
+					    className = className.ToLower();
+					    if (className == "comboboxex32")
 					    {
-					    	trueF = true;
+					    	found = true;
 					    	break;
 					  	}
 		              	hdrHwnd = MountSS.GetWindow(hdrHwnd, 0x00000002); // Get the next window	
 					}
 					
-					if (trueF)
+					if (found)
 					{
-						trueF = false;
+						found = false;
 						hdrHwnd = MountSS.GetWindow(hdrHwnd, 5); 
 					    while (hdrHwnd.ToInt32() != 0)
 					    {
 					    	MountSS.GetClassName(hdrHwnd, cName, 256);	// Get the windows class
-					    	cDirb = cName.ToString();
-					    	cDirb = cDirb.ToLower();
-					    	if (cDirb == "combobox")
+					    	className = cName.ToString();
+					    	className = className.ToLower();
+					    	if (className == "combobox")
 					    	{
-					    		trueF = true;
+					    		found = true;
 					    		break;
 					    	}
 					    	hdrHwnd = MountSS.GetWindow(hdrHwnd, 0x00000002); // Get the next window		 
 						}
 					    
-					    if (trueF)
+					    if (found)
 					    {
 					    	hdrHwnd = MountSS.GetWindow(hdrHwnd, 5);
 					    	while (hdrHwnd.ToInt32() != 0)
 					    	{
 					    		MountSS.GetClassName(hdrHwnd, cName, 256);	// Get the windows class
-					    		cDirb = cName.ToString();
-					    		cDirb = cDirb.ToLower();
-					    		if (cDirb == "edit")
+					    		className = cName.ToString();
+					    		className = className.ToLower();
+					    		if (className == "edit")
 					    		{
 					    			// 0x000C is WM_SETTEXT. Only the first Edit found receives the
 					    			// path and the Enter.
