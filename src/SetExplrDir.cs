@@ -32,11 +32,11 @@ namespace tGBandObj
         {
             System.Text.StringBuilder strBuffer = new System.Text.StringBuilder(256);
             String ClassName = "";
-            bool Finded = false;
+            bool found = false;
             IntPtr pTemp = new System.IntPtr(0);
 
             // A zero handle skips every step, so nothing is sent or typed.
-            if (((IntPtr)hExplr).ToInt32() != 0)
+            if (hExplr.ToInt32() != 0)
             {
                 // 0x7 is WM_SETFOCUS, 0x201 WM_LBUTTONDOWN and 0x100 WM_KEYDOWN; the window gets
                 // focus and a click before the address bar is searched.
@@ -44,7 +44,7 @@ namespace tGBandObj
                 tGBandObj.Win32.User32.SendMessage(hExplr, 0x201, MK_LBUTTON, "");
                 tGBandObj.Win32.User32.SendMessage(hExplr, 0x100, VK_RETURN, "");
 
-                if (((IntPtr)pMsc_prg1).ToInt32() != 0)
+                if (pMsc_prg1.ToInt32() != 0)
                 {
                     // 5 is GW_CHILD and 2 is GW_HWNDNEXT, so each loop scans only the direct
                     // children of one level, first child to last.
@@ -58,14 +58,14 @@ namespace tGBandObj
                         ClassName = ClassName.ToLower();
                         if (ClassName == "comboboxex32")
                         {
-                            Finded = true;
+                            found = true;
                             break;
                         }
                         pTemp = GetWindow(pTemp, 2);
                     }
-                    if (Finded == true)
+                    if (found)
                     {
-                        Finded = false;
+                        found = false;
                         pTemp = GetWindow(pTemp, 5);
                         while (pTemp.ToInt32() != 0)
                         {
@@ -74,13 +74,13 @@ namespace tGBandObj
                             ClassName = ClassName.ToLower();
                             if (ClassName == "combobox")
                             {
-                                Finded = true;
+                                found = true;
                                 break;
                             }
                             pTemp = GetWindow(pTemp, 2);
                         }
 
-                        if (Finded == true)
+                        if (found)
                         {
                             pTemp = GetWindow(pTemp, 5);
 
